@@ -155,15 +155,16 @@ namespace Tool5
                 BlockTable bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead);
                 BlockTableRecord btr = (BlockTableRecord)trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
 
-                // Each outline is tried on its own; a failure skips only its number, leaving a
-                // gap, and the rest still run.
+                // Each outline is tried on its own; a failure is told and skips only its number,
+                // leaving a gap, and the rest still run.
                 for (int i = 0; i < curIndex; i++)
                 {
+                    TinSurface oTinSurface = null;
                     try
                     {
                         string newSurfaceName = preFixName + Convert.ToString(startIndex + i);
                         ObjectId oTinId = TinSurface.Create(db, newSurfaceName);
-                        TinSurface oTinSurface = trans.GetObject(oTinId,
+                        oTinSurface = trans.GetObject(oTinId,
                             OpenMode.ForWrite) as TinSurface;
                         // Pasting first copies all of the picked surface's data, and the outer
                         // boundary then clips the copy to the outline.
@@ -180,7 +181,11 @@ namespace Tool5
 
                         ed.WriteMessage("\n创建了曲面：" + newSurfaceName);
                     }
-                    catch { }
+                    catch (System.Exception ex)
+                    {
+                        if (oTinSurface != null) oTinSurface.Erase();
+                        ed.WriteMessage("\n创建曲面失败：" + ex.Message);
+                    }
                 }
 
                 btr.Dispose();

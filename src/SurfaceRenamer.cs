@@ -62,13 +62,16 @@ namespace Tool5
 
                             ed.WriteMessage("\n曲面" + originalName + "已命名为：" + newName);
 
-                            // The counter goes up only after a rename works, so a failure uses no
-                            // number; it stays raised after the command ends, and the next run
+                            // The counter stays raised after the command ends, and the next run
                             // carries on from it unless the dialog resets it.
                             startIndex++;
                         }
-                        catch
-                        { }
+                        catch (System.Exception ex)
+                        {
+                            // A failure is told and uses its number, so a taken name is not retried.
+                            ed.WriteMessage("\n曲面重命名失败：" + ex.Message);
+                            startIndex++;
+                        }
                     }
                 }
 

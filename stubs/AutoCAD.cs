@@ -150,6 +150,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId ObjectId => Id;
 
         public void Dispose() { }
+
+        public void Erase() => Database.Objects.Remove(this);
     }
 
     public class Entity : DBObject { }
@@ -169,8 +171,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Polyline : Entity
     {
         public bool Closed { get; set; }
-
-        public void AddVertexAt(int index, Geometry.Point2d point, double bulge, double startWidth, double endWidth) { }
     }
 
     public readonly struct TypedValue(int typeCode, object value)

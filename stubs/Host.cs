@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.DatabaseServices;
 
@@ -42,12 +41,7 @@ public static class Host
         GridSurface.Create(db, "网格曲面");
         foreach (bool closed in new[] { true, true, false })
         {
-            Polyline oPolyline = new() { Closed = closed };
-            for (int i = 0; i < 3; i++)
-            {
-                oPolyline.AddVertexAt(i, new Point2d(i * 10, i % 2 * 10), 0, 0, 0);
-            }
-            db.Objects.OfType<BlockTableRecord>().First().AppendEntity(oPolyline);
+            db.Objects.OfType<BlockTableRecord>().First().AppendEntity(new Polyline { Closed = closed });
         }
         Application.DocumentManager.MdiActiveDocument = new() { Database = db };
         return db;

@@ -60,7 +60,7 @@ public class CommandTests
         Assert.Equal(8, db.Objects.Count);
 
         GridSurface.Create(db, "子5");
-        run(SubSurfaceCommands.CreateSubSurfaces, accept("子", 5), oPolylines);
+        Assert.Contains("创建曲面失败", run(SubSurfaceCommands.CreateSubSurfaces, accept("子", 5), oPolylines));
         Assert.Equal([oPolylines[1].Id], ((TinSurface)db.Objects.Last()).BoundariesDefinition.BoundaryIds);
         Assert.Equal(["子5", "子6"], db.Objects.Skip(8).Cast<Surface>().Select(s => s.Name));
 
@@ -83,14 +83,14 @@ public class CommandTests
     }
 
     [Fact]
-    public void RenameSurfacesKeepsANameThatIsTakenAndUsesNoNumber()
+    public void RenameSurfacesReportsATakenNameAndSkipsItsNumber()
     {
         Database db = Host.OpenSampleDrawing();
         db.Objects.RemoveRange(3, 5);
         TinSurface.Create(db, "R-1");
-        run(SurfaceRenamer.RenameSurfaces, accept("R-", 1), db.Objects[2], db.Objects[3]);
+        Assert.Contains("曲面重命名失败", run(SurfaceRenamer.RenameSurfaces, accept("R-", 1), db.Objects[2], db.Objects[3]));
 
-        Assert.Equal(["原始地面", "R-1"], db.Objects.Skip(2).Cast<Surface>().Select(s => s.Name));
-        Assert.Equal(2, SurfaceRenamer.startIndex);
+        Assert.Equal(["原始地面", "R-2"], db.Objects.Skip(2).Cast<Surface>().Select(s => s.Name));
+        Assert.Equal(3, SurfaceRenamer.startIndex);
     }
 }
