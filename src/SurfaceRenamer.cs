@@ -61,17 +61,16 @@ namespace Tool5
 
 
                             ed.WriteMessage("\n曲面" + originalName + "已命名为：" + newName);
-
-                            // The counter stays raised after the command ends, and the next run
-                            // carries on from it unless the dialog resets it.
-                            startIndex++;
                         }
                         catch (System.Exception ex)
                         {
-                            // A failure is told and uses its number, so a taken name is not retried.
                             ed.WriteMessage("\n曲面重命名失败：" + ex.Message);
-                            startIndex++;
                         }
+
+                        // A failure uses its number too, so a taken name is not retried; the
+                        // counter stays raised after the command ends, and the next run carries
+                        // on from it unless the dialog resets it.
+                        startIndex++;
                     }
                 }
 
