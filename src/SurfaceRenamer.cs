@@ -41,10 +41,10 @@ namespace Tool5
             if (pRet.Status != PromptStatus.OK)
                 return;
 
-            ObjectId[] oSufaceIds = pRet.Value.GetObjectIds();
+            ObjectId[] oSurfaceIds = pRet.Value.GetObjectIds();
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
-                foreach(ObjectId id in oSufaceIds)
+                foreach(ObjectId id in oSurfaceIds)
                 {
                     Entity oEntity = trans.GetObject(id, OpenMode.ForWrite) as Entity;
                     // Any Civil surface type is renamed, not only TIN surfaces.
