@@ -148,7 +148,7 @@ namespace Tool5
             Editor ed = doc.Editor;
             // One new surface per closed outline; numbering follows selection order, so with
             // startIndex 5 and three outlines the names end in 5, 6 and 7.
-            int curIndex = oPolylines.Count;
+            int polylineCount = oPolylines.Count;
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
@@ -157,7 +157,7 @@ namespace Tool5
 
                 // Each outline is tried on its own; a failure is told and skips only its number,
                 // leaving a gap, and the rest still run.
-                for (int i = 0; i < curIndex; i++)
+                for (int i = 0; i < polylineCount; i++)
                 {
                     TinSurface oTinSurface = null;
                     try
